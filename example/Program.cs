@@ -61,7 +61,7 @@ public class Example
 			case "save":
 				LevelController.SaveGame(new MapSaveGame { CurrentLevel = N(1), StarDictionary = Enumerable.Range(2, word.Length - 2).ToDictionary(i => i - 2, N) });
 				break;
-			case "drag": Drag(new Vector2(F(1), F(2))); break;
+			case "drag": Drag(new Vector2(F(1), F(2)), new Touch()); break;
 			case "pinch":
 				Drag(new Vector2(), new Touch { position = new Vector2(-F(1) / 2, 300), deltaPosition = new Vector2(-F(1) / 2, 0) },
 					new Touch { position = new Vector2(1000 + F(1) / 2, 300), deltaPosition = new Vector2(F(1) / 2, 0) });
