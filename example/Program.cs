@@ -34,10 +34,16 @@ public class Example
 		}
 	}
 
-	// Registers the more-games popup's prefab, as the asset database holds it.
+	// Registers the router whose messages are printed, and the more-games popup's prefab as the asset database holds it.
 	public Example()
 	{
-		Open();
+		Engine.LoadScene();
+		ServiceFactory.Instance.RegisterSingleton<MessageRouter>();
+		var router = ServiceFactory.Instance.Resolve<MessageRouter>();
+		router.AddHandler<UpdateStarMessage>(messages.Add);
+		router.AddHandler<ZoomMapMessage>(messages.Add);
+		router.AddHandler<LoadLevelMessage>(messages.Add);
+		router.AddHandler<UpdateMoneyMessage>(messages.Add);
 		var box = Make("more games", null, active: false);
 		var app = Make("app", Make("apps", box.transform).transform);
 		var content = Make("content", app.transform, active: false);
@@ -122,22 +128,10 @@ public class Example
 			Print(shown.GetChild(i), indent + "  ");
 	}
 
-	// Loads an empty scene, with a new router whose messages are printed.
-	private void Open()
-	{
-		Engine.LoadScene();
-		ServiceFactory.Instance.RegisterSingleton<MessageRouter>();
-		var router = ServiceFactory.Instance.Resolve<MessageRouter>();
-		router.AddHandler<UpdateStarMessage>(messages.Add);
-		router.AddHandler<ZoomMapMessage>(messages.Add);
-		router.AddHandler<LoadLevelMessage>(messages.Add);
-		router.AddHandler<UpdateMoneyMessage>(messages.Add);
-	}
-
 	// The world map: a canvas holding a larger map with ten flags and the hint; then started.
 	private void OpenMap()
 	{
-		Open();
+		Engine.LoadScene();
 		var canvas = Make("canvas", null);
 		Size(canvas, 1000, 600);
 		scaler = canvas.AddComponent<CanvasScaler>();
@@ -163,7 +157,7 @@ public class Example
 	// The upgrade shop: its view with both tabs, the controller on the same object, and the scene's data.
 	private void OpenShop(int gold)
 	{
-		Open();
+		Engine.LoadScene();
 		GameUtils.Gold = gold;
 		var shop = Make("shop", null);
 		var gray = new Material { name = "grayscale" };

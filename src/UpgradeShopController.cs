@@ -21,6 +21,12 @@ public class UpgradeShopController : MonoBehaviour
         ServiceFactory.Instance.Resolve<MessageRouter>().AddHandler<UnlockAndUpgradeSupporterMessage>(HandleUnlockSupportMessage);
     }
 
+    void OnDestroy()
+    {
+        ServiceFactory.Instance.Resolve<MessageRouter>().RemoveHandler<UnlockAndUpgradeCanonMessage>(HandleUnlockCanonMessage);
+        ServiceFactory.Instance.Resolve<MessageRouter>().RemoveHandler<UnlockAndUpgradeSupporterMessage>(HandleUnlockSupportMessage);
+    }
+
     protected void HandleUnlockCanonMessage(UnlockAndUpgradeCanonMessage message)
     {
         var upgradeStats = message.CanonData.UpgradeStatData;

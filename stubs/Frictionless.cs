@@ -16,21 +16,10 @@ namespace Frictionless
 
 	public class MessageRouter
 	{
-		private readonly Dictionary<Type, List<Action<object>>> handlers = new Dictionary<Type, List<Action<object>>>();
+		private readonly Dictionary<Type, Delegate> handlers = new Dictionary<Type, Delegate>();
 
-		public void AddHandler<T>(Action<T> handler)
-		{
-			if (!handlers.TryGetValue(typeof(T), out var list))
-				handlers[typeof(T)] = list = new List<Action<object>>();
-			list.Add(message => handler((T)message));
-		}
-
-		/// <summary>Calls the handlers added for the message's type.</summary>
-		public void RaiseMessage(object message)
-		{
-			if (handlers.TryGetValue(message.GetType(), out var list))
-				foreach (var handler in list.ToArray())
-					handler(message);
-		}
+		public void AddHandler<T>(Action<T> handler) => handlers[typeof(T)] = Delegate.Combine(handlers.GetValueOrDefault(typeof(T)), handler);
+		public void RemoveHandler<T>(Action<T> handler) => handlers[typeof(T)] = Delegate.Remove(handlers.GetValueOrDefault(typeof(T)), handler);
+		public void RaiseMessage<T>(T message) => (handlers.GetValueOrDefault(typeof(T)) as Action<T>)?.Invoke(message);
 	}
 }

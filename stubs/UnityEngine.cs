@@ -283,7 +283,10 @@ namespace UnityEngine
 		public static void LoadScene()
 		{
 			foreach (var behaviour in behaviours)
+			{
 				behaviour.destroyed = behaviour.gameObject.destroyed = true;
+				Call(behaviour, "OnDestroy");
+			}
 			behaviours.Clear();
 		}
 

@@ -43,6 +43,7 @@ public class ShopTests
 	[InlineData("supporter", "engineer", 1, 400, "600")]
 	public void BuyingTakesTheCostWhenTheGoldIsEnough(string tab, string unit, int index, int cost, string next)
 	{
+		example.Run("shop 0");
 		example.Run("shop " + cost);
 		example.Run(tab + " " + index);
 		example.Run("buy " + tab);
