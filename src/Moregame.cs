@@ -80,18 +80,18 @@ public class MoreGameBox : BaseBox {
 	}
 	private IEnumerator LoadJSON(){
 		string url = Config.MORE_GAME_URI;
-		string surfix = "?type=0";
-		WWW www = new WWW(url+surfix);
+		string suffix = "?type=0";
+		WWW www = new WWW(url+suffix);
 		yield return www;
 		if(www.error == null){
-			Processjson(www.text); 
+			ProcessJSON(www.text); 
 			yield return StartCoroutine(LoadInfo());
 		}
 		else{
 			Debug.Log ("ERROR: " + www.error); 
 		}
 	}
-	private void Processjson(string jsonString){
+	private void ProcessJSON(string jsonString){
 		JSONArray apps = JSON.Parse(jsonString)["_embedded"]["apps"].AsArray;
 		for (int i = 0; i < apps.Count; i++)
 		{
